@@ -1,0 +1,67 @@
+using System.Runtime.InteropServices;
+
+namespace sf2edit
+{
+    /// <summary>
+    /// Field order follows each preset header record read from the pdta list.
+    /// </summary>
+    unsafe struct SfPresetHeader
+    {
+        public fixed byte achPresetName[20];
+        public ushort wPreset;
+        public ushort wBank;
+        public ushort wPresetBagNdx;
+        public uint dwLibrary;
+        public uint dwGenre;
+        public uint dwMorphology;
+    };
+
+    /// <summary>
+    /// The three fields overlay the same two bytes, so each view shows the one stored amount
+    /// differently.
+    /// </summary>
+    [StructLayout(LayoutKind.Explicit)]
+    struct genAmountType
+    {
+        [FieldOffset(0)] public rangesType ranges;
+        [FieldOffset(0)] public short shAmount;
+        [FieldOffset(0)] public ushort wAmount;
+    }
+
+    struct rangesType
+    {
+        /// <summary>
+        /// In memory this is the first of the two amount bytes.
+        /// </summary>
+        public byte byLo;
+        public byte byHi;
+    }
+
+
+    struct sfGenList
+    {
+        public ushort sfGenOper;
+        public genAmountType genAmount;
+    }
+
+    unsafe struct sfInst
+    {
+        /// <summary>
+        /// Name plus bag index give 22 bytes, the size each inst record is read with.
+        /// </summary>
+        public fixed byte achInstName[20];
+        public ushort wInstBagNdx;
+    };
+
+    struct sfInstBag
+    {
+        public System.Int16 wInstGenNdx;
+        public System.Int16 wInstModNdx;
+    }
+
+    struct sfInstGenList
+    {
+        public ushort sfGenOper;
+        public genAmountType genAmount;
+    }
+}
