@@ -44,21 +44,6 @@ namespace sf2edit
         public genAmountType genAmount;
     }
 
-    unsafe struct sfInst
-    {
-        /// <summary>
-        /// Name plus bag index give 22 bytes, the size each inst record is read with.
-        /// </summary>
-        public fixed byte achInstName[20];
-        public ushort wInstBagNdx;
-    };
-
-    struct sfInstBag
-    {
-        public System.Int16 wInstGenNdx;
-        public System.Int16 wInstModNdx;
-    }
-
     struct sfInstGenList
     {
         public ushort sfGenOper;

@@ -40,15 +40,5 @@ namespace sf2edit
 
     }
 
-    unsafe struct sfInstGenList
-    {
-        /// <summary>
-        /// Generator operator paired with a signed 16-bit amount, so values range from -32768 to
-        /// 32767.
-        /// </summary>
-        public ushort sfGenOper;
-        public short genAmount;
-    }
-
  
 }

@@ -48,11 +48,5 @@ namespace sf2edit
 
     }
 
-    unsafe struct sfGenList
-    {
-        public ushort sfGenOper;
-        public short genAmount;
-    }
-
  
 }
