@@ -245,10 +245,12 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                     case "isng":
                         {
                             chankSizeBytes = 4;
+                            chankSize = BitConverter.ToInt32(buf, bufPos);
                             bufPos += chankSizeBytes;
                             remain -= chankSizeBytes;
-                            chankSize = BitConverter.ToInt32(buf, bufPos);
-                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, 256), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            bufPos += chankSize;
+                            remain -= chankSize;
 
                             if (remain <= 0)
                             {
@@ -259,10 +261,12 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                     case "INAM":
                         {
                             chankSizeBytes = 4;
+                            chankSize = BitConverter.ToInt32(buf, bufPos);
                             bufPos += chankSizeBytes;
                             remain -= chankSizeBytes;
-                            chankSize = BitConverter.ToInt32(buf, bufPos);
-                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, 256), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            bufPos += chankSize;
+                            remain -= chankSize;
                             if (remain <= 0)
                             {
                                 return true;
@@ -272,10 +276,12 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                     case "irom":
                         {
                             chankSizeBytes = 4;
+                            chankSize = BitConverter.ToInt32(buf, bufPos);
                             bufPos += chankSizeBytes;
                             remain -= chankSizeBytes;
-                            chankSize = BitConverter.ToInt32(buf, bufPos);
-                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, 256), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            bufPos += chankSize;
+                            remain -= chankSize;
                             if (remain <= 0)
                             {
                                 return true;
@@ -285,10 +291,12 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                     case "ICRD":
                         {
                             chankSizeBytes = 4;
+                            chankSize = BitConverter.ToInt32(buf, bufPos);
                             bufPos += chankSizeBytes;
                             remain -= chankSizeBytes;
-                            chankSize = BitConverter.ToInt32(buf, bufPos);
-                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, 256), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            bufPos += chankSize;
+                            remain -= chankSize;
                             if (remain <= 0)
                             {
                                 return true;
@@ -298,10 +306,12 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                     case "IENG":
                         {
                             chankSizeBytes = 4;
+                            chankSize = BitConverter.ToInt32(buf, bufPos);
                             bufPos += chankSizeBytes;
                             remain -= chankSizeBytes;
-                            chankSize = BitConverter.ToInt32(buf, bufPos);
-                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, 256), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            bufPos += chankSize;
+                            remain -= chankSize;
                             if (remain <= 0)
                             {
                                 return true;
@@ -311,10 +321,12 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                     case "IPRD":
                         {
                             chankSizeBytes = 4;
+                            chankSize = BitConverter.ToInt32(buf, bufPos);
                             bufPos += chankSizeBytes;
                             remain -= chankSizeBytes;
-                            chankSize = BitConverter.ToInt32(buf, bufPos);
-                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, 256), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            bufPos += chankSize;
+                            remain -= chankSize;
                             if (remain <= 0)
                             {
                                 return true;
@@ -324,10 +336,12 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                     case "ICOP":
                         {
                             chankSizeBytes = 4;
+                            chankSize = BitConverter.ToInt32(buf, bufPos);
                             bufPos += chankSizeBytes;
                             remain -= chankSizeBytes;
-                            chankSize = BitConverter.ToInt32(buf, bufPos);
-                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, 256), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            bufPos += chankSize;
+                            remain -= chankSize;
                             if (remain <= 0)
                             {
                                 return true;
@@ -337,10 +351,12 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                     case "ICMT":
                         {
                             chankSizeBytes = 4;
+                            chankSize = BitConverter.ToInt32(buf, bufPos);
                             bufPos += chankSizeBytes;
                             remain -= chankSizeBytes;
-                            chankSize = BitConverter.ToInt32(buf, bufPos);
-                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, 65536), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            bufPos += chankSize;
+                            remain -= chankSize;
                             if (remain <= 0)
                             {
                                 return true;
@@ -350,10 +366,12 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                     case "ISFT":
                         {
                             chankSizeBytes = 4;
+                            chankSize = BitConverter.ToInt32(buf, bufPos);
                             bufPos += chankSizeBytes;
                             remain -= chankSizeBytes;
-                            chankSize = BitConverter.ToInt32(buf, bufPos);
-                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, 256), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
+                            bufPos += chankSize;
+                            remain -= chankSize;
                             if (remain <= 0)
                             {
                                 return true;

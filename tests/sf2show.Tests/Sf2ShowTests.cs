@@ -78,8 +78,9 @@ public class Sf2ShowTests : IDisposable
     static byte[] SoundFont()
     {
         return Chunk("RIFF", "sfbk",
-            Chunk("LIST", "INFO", Chunk("ifil", (ushort)2, (ushort)1)),
-            Chunk("LIST", "sdta", Chunk("smpl", new byte[300])),
+            Chunk("LIST", "INFO", Chunk("ifil", (ushort)2, (ushort)1), Chunk("INAM", "Small bank"),
+                Chunk("isng", "EMU8000\0"), Chunk("ICMT", "Made for tests"), Chunk("ISFT", "sf2 test writer v1")),
+            Chunk("LIST", "sdta", Chunk("smpl", new byte[8])),
             Chunk("LIST", "pdta",
                 Chunk("phdr", Name("Piano"), (ushort)5, (ushort)128, (ushort)0, 0, 0, 0,
                               Name("EOP"), (ushort)0, (ushort)0, (ushort)1, 0, 0, 0),
@@ -130,25 +131,29 @@ public class Sf2ShowTests : IDisposable
         C("tbSf2Path").Text = Write("small.sf2", SoundFont());
         typeof(Control).GetMethod("OnKeyPress", BindingFlags.NonPublic | BindingFlags.Instance)
             .Invoke(C("tbSf2Path"), new object[] { new KeyPressEventArgs('\r') });
-        Assert.Equal(15, Rows().Length);
+        Assert.Equal(19, Rows().Length);
         ((Button)C("btnOpen")).PerformClick();
         Assert.Equal(new[]
         {
-            "RIFF||000008|000304",
-            "sfbk LIST||000014|000010",
+            "RIFF||000008|000232",
+            "sfbk LIST||000014|000062",
             "ifil|version 2.1|000024|000004",
-            "sdta smpl||000038|00012C",
-            "pdata phdr|presetname='Piano' preset=5 bank=128|000178|00004C",
-            "pdata pbag|wGenNdx=0 wModNdx=0|0001CC|000004",
-            "pdata pmod|sfModSrcOper=1 sfModDestOper=2 modAmount=-1 sfModAmtSrcOper=3 sfModTransOper=4|0001D8|00000A",
-            "pdata pgen|sfGenOper=43 byLo=0 byHi=127 shAmount=32512 wAmount=32512|0001EA|000004",
-            "pdata inst|instname='Inst1'|0001F6|00002C",
-            "pdata ibag|wInstGenNdx=40000 wInstModNdx=1|00022A|000004",
-            "pdata imod|sfModSrcOper=5 sfModDestOper=6 modAmount=7 sfModAmtSrcOper=8 sfModTransOper=9|000236|00000A",
-            "pdata igen|sfGenOper=17 byLo=128 byHi=255 shAmount=-128 wAmount=65408|000248|000004",
-            "pdata shdr|samplename='S1' dwSampleRate=44100 type=mono|000254|0000B8",
-            "pdata shdr|samplename='S2' dwSampleRate=44100 type=rom left|000282|0000B8",
-            "pdata shdr|samplename='S3' dwSampleRate=44100 type=unknown(3)|0002B0|0000B8",
+            "INAM|Small bank|00002C|00000A",
+            "isng|EMU8000|00003E|000008",
+            "ICMT|Made for tests|00004E|00000E",
+            "ISFT|sf2 test writer v1|000064|000012",
+            "sdta smpl||00008A|000008",
+            "pdata phdr|presetname='Piano' preset=5 bank=128|0000A6|00004C",
+            "pdata pbag|wGenNdx=0 wModNdx=0|0000FA|000004",
+            "pdata pmod|sfModSrcOper=1 sfModDestOper=2 modAmount=-1 sfModAmtSrcOper=3 sfModTransOper=4|000106|00000A",
+            "pdata pgen|sfGenOper=43 byLo=0 byHi=127 shAmount=32512 wAmount=32512|000118|000004",
+            "pdata inst|instname='Inst1'|000124|00002C",
+            "pdata ibag|wInstGenNdx=40000 wInstModNdx=1|000158|000004",
+            "pdata imod|sfModSrcOper=5 sfModDestOper=6 modAmount=7 sfModAmtSrcOper=8 sfModTransOper=9|000164|00000A",
+            "pdata igen|sfGenOper=17 byLo=128 byHi=255 shAmount=-128 wAmount=65408|000176|000004",
+            "pdata shdr|samplename='S1' dwSampleRate=44100 type=mono|000182|0000B8",
+            "pdata shdr|samplename='S2' dwSampleRate=44100 type=rom left|0001B0|0000B8",
+            "pdata shdr|samplename='S3' dwSampleRate=44100 type=unknown(3)|0001DE|0000B8",
         }, Rows());
     }
 
