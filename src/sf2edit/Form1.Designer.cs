@@ -730,6 +730,7 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
             int fileReadPos = 0;
             int rec = 0;
 
+            listView1.BeginUpdate();
             try
             {
                 while ((fileReadPos >= 0) && (pos > 0))
@@ -763,6 +764,7 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
             }
             finally
             {
+                listView1.EndUpdate();
                 fs.Dispose();
             }
         }
