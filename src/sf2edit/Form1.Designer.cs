@@ -721,23 +721,23 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                 return;
             }
             var fs = new System.IO.FileStream(tbSf2Path.Text, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-            int remain = (int)fs.Length;
-            byte[] buf = new byte[remain];
+            int fileSize = (int)fs.Length;
+            byte[] buf = new byte[fileSize];
             byte[] chankName = new byte[5];
             int chankSizeBytes;
 
-            int pos = remain;
+            int remain = fileSize;
             int fileReadPos = 0;
             int rec = 0;
 
             listView1.BeginUpdate();
             try
             {
-                while ((fileReadPos >= 0) && (pos > 0))
+                while ((fileReadPos >= 0) && (remain > 0))
                 {
                     string chank = "";
                     int chankSize = 0;
-                    chankSizeBytes = fs.Read(buf, fileReadPos, Math.Min(4, pos));
+                    chankSizeBytes = fs.Read(buf, fileReadPos, Math.Min(4, remain));
                     chankName[0] = buf[0];
                     chankName[1] = buf[1];
                     chankName[2] = buf[2];
@@ -745,16 +745,16 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                     chankName[4] = 0;
                     chank = System.Text.Encoding.ASCII.GetString(chankName);
                     fileReadPos += chankSizeBytes;
-                    pos -= chankSizeBytes;
-                    chankSizeBytes = fs.Read(buf, fileReadPos, Math.Min(4, pos));
+                    remain -= chankSizeBytes;
+                    chankSizeBytes = fs.Read(buf, fileReadPos, Math.Min(4, remain));
                     chankSize = BitConverter.ToInt32(buf, fileReadPos);
                     fileReadPos += chankSizeBytes;
-                    pos -= chankSizeBytes;
+                    remain -= chankSizeBytes;
                     addListItem(chank, "", fileReadPos.ToString("X06"), chankSize.ToString("X06"));
-                    chankSizeBytes = fs.Read(buf, fileReadPos, Math.Min(chankSize, pos));
-                    ReadChank(ref rec,ref buf, fileReadPos, pos);
+                    chankSizeBytes = fs.Read(buf, fileReadPos, Math.Min(chankSize, remain));
+                    ReadChank(ref rec,ref buf, fileReadPos, remain);
                     fileReadPos += chankSizeBytes;
-                    pos -= chankSizeBytes;
+                    remain -= chankSizeBytes;
                 }
             }
             catch
