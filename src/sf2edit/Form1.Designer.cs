@@ -157,59 +157,59 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                 byte[] code = new byte[4];
                 string chankName = "";
 
-                int chankSizeBytes = 4;
+                int readSize = 4;
                 code[0] = buf[bufPos];
                 code[1] = buf[bufPos + 1];
                 code[2] = buf[bufPos + 2];
                 code[3] = buf[bufPos + 3];
                 chankName = System.Text.Encoding.ASCII.GetString(code);
-                bufPos += chankSizeBytes;
-                remain -= chankSizeBytes;
+                bufPos += readSize;
+                remain -= readSize;
 
                 switch (chankName)
                 {
                     case "LIST":
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         chankSize = BitConverter.ToInt32(buf, bufPos);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
                         ReadChank(ref rec, ref buf, bufPos, chankSize);
-                        chankSizeBytes = chankSize;
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        readSize = chankSize;
+                        bufPos += readSize;
+                        remain -= readSize;
                         continue;
                     case "sfbk":
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         code[0] = buf[bufPos];
                         code[1] = buf[bufPos + 1];
                         code[2] = buf[bufPos + 2];
                         code[3] = buf[bufPos + 3];
                         chankName += " " + System.Text.Encoding.ASCII.GetString(code);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
 
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         chankSize = BitConverter.ToInt32(buf, bufPos);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
                         addListItem(chankName, "", bufPos.ToString("X06"), chankSize.ToString("X06"));
                         ReadChank(ref rec, ref buf, bufPos, chankSize);
-                        chankSizeBytes = chankSize;
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        readSize = chankSize;
+                        bufPos += readSize;
+                        remain -= readSize;
                         continue;
                     case "INFO":
                         ReadChank(ref rec, ref buf, bufPos, chankSize);
-                        chankSizeBytes = chankSize;
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        readSize = chankSize;
+                        bufPos += readSize;
+                        remain -= readSize;
                         continue;
                     case "ifil":
                         {
-                            chankSizeBytes = 4;
+                            readSize = 4;
                             chankSize = BitConverter.ToInt32(buf, bufPos);
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            bufPos += readSize;
+                            remain -= readSize;
 
                             short wMajor = BitConverter.ToInt16(buf, bufPos);
                             short wMinor = BitConverter.ToInt16(buf, bufPos + 2);
@@ -225,10 +225,10 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                         }
                     case "iver":
                         {
-                            chankSizeBytes = 4;
+                            readSize = 4;
                             chankSize = BitConverter.ToInt32(buf, bufPos);
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            bufPos += readSize;
+                            remain -= readSize;
 
                             short wMajor = BitConverter.ToInt16(buf, bufPos);
                             short wMinor = BitConverter.ToInt16(buf, bufPos + 2);
@@ -244,10 +244,10 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                         }
                     case "isng":
                         {
-                            chankSizeBytes = 4;
+                            readSize = 4;
                             chankSize = BitConverter.ToInt32(buf, bufPos);
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            bufPos += readSize;
+                            remain -= readSize;
                             addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
                             bufPos += chankSize;
                             remain -= chankSize;
@@ -260,10 +260,10 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                         }
                     case "INAM":
                         {
-                            chankSizeBytes = 4;
+                            readSize = 4;
                             chankSize = BitConverter.ToInt32(buf, bufPos);
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            bufPos += readSize;
+                            remain -= readSize;
                             addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
                             bufPos += chankSize;
                             remain -= chankSize;
@@ -275,10 +275,10 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                         }
                     case "irom":
                         {
-                            chankSizeBytes = 4;
+                            readSize = 4;
                             chankSize = BitConverter.ToInt32(buf, bufPos);
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            bufPos += readSize;
+                            remain -= readSize;
                             addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
                             bufPos += chankSize;
                             remain -= chankSize;
@@ -290,10 +290,10 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                         }
                     case "ICRD":
                         {
-                            chankSizeBytes = 4;
+                            readSize = 4;
                             chankSize = BitConverter.ToInt32(buf, bufPos);
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            bufPos += readSize;
+                            remain -= readSize;
                             addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
                             bufPos += chankSize;
                             remain -= chankSize;
@@ -305,10 +305,10 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                         }
                     case "IENG":
                         {
-                            chankSizeBytes = 4;
+                            readSize = 4;
                             chankSize = BitConverter.ToInt32(buf, bufPos);
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            bufPos += readSize;
+                            remain -= readSize;
                             addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
                             bufPos += chankSize;
                             remain -= chankSize;
@@ -320,10 +320,10 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                         }
                     case "IPRD":
                         {
-                            chankSizeBytes = 4;
+                            readSize = 4;
                             chankSize = BitConverter.ToInt32(buf, bufPos);
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            bufPos += readSize;
+                            remain -= readSize;
                             addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
                             bufPos += chankSize;
                             remain -= chankSize;
@@ -335,10 +335,10 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                         }
                     case "ICOP":
                         {
-                            chankSizeBytes = 4;
+                            readSize = 4;
                             chankSize = BitConverter.ToInt32(buf, bufPos);
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            bufPos += readSize;
+                            remain -= readSize;
                             addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
                             bufPos += chankSize;
                             remain -= chankSize;
@@ -350,10 +350,10 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                         }
                     case "ICMT":
                         {
-                            chankSizeBytes = 4;
+                            readSize = 4;
                             chankSize = BitConverter.ToInt32(buf, bufPos);
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            bufPos += readSize;
+                            remain -= readSize;
                             addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
                             bufPos += chankSize;
                             remain -= chankSize;
@@ -365,10 +365,10 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                         }
                     case "ISFT":
                         {
-                            chankSizeBytes = 4;
+                            readSize = 4;
                             chankSize = BitConverter.ToInt32(buf, bufPos);
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            bufPos += readSize;
+                            remain -= readSize;
                             addListItem(chankName, System.Text.Encoding.ASCII.GetString(buf, bufPos, chankSize), bufPos.ToString("X06"), chankSize.ToString("X06"));
                             bufPos += chankSize;
                             remain -= chankSize;
@@ -379,44 +379,44 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                             continue;
                         }
                     case "sdta":
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         code[0] = buf[bufPos];
                         code[1] = buf[bufPos + 1];
                         code[2] = buf[bufPos + 2];
                         code[3] = buf[bufPos + 3];
                         chankName += " " + System.Text.Encoding.ASCII.GetString(code);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
 
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         chankSize = BitConverter.ToInt32(buf, bufPos);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
                         addListItem(chankName, "", bufPos.ToString("X06"), chankSize.ToString("X06"));
-                        chankSizeBytes = chankSize;
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        readSize = chankSize;
+                        bufPos += readSize;
+                        remain -= readSize;
                         return true;
                     case "pdta":
 
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         code[0] = buf[bufPos];
                         code[1] = buf[bufPos + 1];
                         code[2] = buf[bufPos + 2];
                         code[3] = buf[bufPos + 3];
                         chankName = "pdata " + System.Text.Encoding.ASCII.GetString(code);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
 
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         chankSize = BitConverter.ToInt32(buf, bufPos);
                         int size = chankSize / 38;
                         if (((chankSize % 38) != 0) || (size < 2))
                         {
                             return false;
                         }
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
                         for (int i = 0; i < size; i++)
                         {
                             int read = 38;
@@ -429,28 +429,28 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                                 addListItem(chankName, "presetname='" + preset + "' preset=" + data->wPreset + " bank=" + data->wBank, bufPos.ToString("X06"), chankSize.ToString("X06"));
                             }
                             System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedPointer);
-                            chankSizeBytes = read;
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            readSize = read;
+                            bufPos += readSize;
+                            remain -= readSize;
                         }
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         code[0] = buf[bufPos];
                         code[1] = buf[bufPos + 1];
                         code[2] = buf[bufPos + 2];
                         code[3] = buf[bufPos + 3];
                         chankName = "pdata " + System.Text.Encoding.ASCII.GetString(code);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
 
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         chankSize = BitConverter.ToInt32(buf, bufPos);
                         size = chankSize / 4;
                         if (((chankSize % 4) != 0) || (size < 1))
                         {
                             return false;
                         }
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
                         for (int i = 0; i < size; i++)
                         {
                             int read = 4;
@@ -459,28 +459,28 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                             var data = (sfPresetBag*)unmanagedPointer.ToPointer();
                             addListItem(chankName, "wGenNdx=" + data->wGenNdx + " wModNdx=" + data->wModNdx, bufPos.ToString("X06"), chankSize.ToString("X06"));
                             System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedPointer);
-                            chankSizeBytes = read;
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            readSize = read;
+                            bufPos += readSize;
+                            remain -= readSize;
                         }
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         code[0] = buf[bufPos];
                         code[1] = buf[bufPos + 1];
                         code[2] = buf[bufPos + 2];
                         code[3] = buf[bufPos + 3];
                         chankName = "pdata " + System.Text.Encoding.ASCII.GetString(code);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
 
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         chankSize = BitConverter.ToInt32(buf, bufPos);
                         size = chankSize / 10;
                         if (((chankSize % 10) != 0) || (size < 1))
                         {
                             return false;
                         }
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
                         for (int i = 0; i < size; i++)
                         {
                             int read = 10;
@@ -489,28 +489,28 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                             var data = (sfModList*)unmanagedPointer.ToPointer();
                             addListItem(chankName, "sfModSrcOper=" + data->sfModSrcOper + " sfModDestOper=" + data->sfModDestOper + " modAmount=" + data->modAmount + " sfModAmtSrcOper=" + data->sfModAmtSrcOper + " sfModTransOper=" + data->sfModTransOper, bufPos.ToString("X06"), chankSize.ToString("X06"));
                             System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedPointer);
-                            chankSizeBytes = read;
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            readSize = read;
+                            bufPos += readSize;
+                            remain -= readSize;
                         }
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         code[0] = buf[bufPos];
                         code[1] = buf[bufPos + 1];
                         code[2] = buf[bufPos + 2];
                         code[3] = buf[bufPos + 3];
                         chankName = "pdata " + System.Text.Encoding.ASCII.GetString(code);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
 
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         chankSize = BitConverter.ToInt32(buf, bufPos);
                         size = chankSize / 4;
                         if (((chankSize % 4) != 0) || (size < 1))
                         {
                             return false;
                         }
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
                         for (int i = 0; i < size; i++)
                         {
                             int read = 4;
@@ -519,23 +519,23 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                             var data = (sfGenList*)unmanagedPointer.ToPointer();
                             addListItem(chankName, "sfGenOper=" + data->sfGenOper + " byLo=" + data->genAmount.ranges.byLo+" byHi=" + data->genAmount.ranges.byHi + " shAmount=" + data->genAmount.shAmount + " wAmount=" + data->genAmount.wAmount, bufPos.ToString("X06"), chankSize.ToString("X06"));
                             System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedPointer);
-                            chankSizeBytes = read;
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            readSize = read;
+                            bufPos += readSize;
+                            remain -= readSize;
                         }
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         code[0] = buf[bufPos];
                         code[1] = buf[bufPos + 1];
                         code[2] = buf[bufPos + 2];
                         code[3] = buf[bufPos + 3];
                         chankName = "pdata " + System.Text.Encoding.ASCII.GetString(code);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
 
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         chankSize = BitConverter.ToInt32(buf, bufPos);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
                         size = chankSize / 22;
                         if (((chankSize % 22) != 0) || (size < 1))
                         {
@@ -553,28 +553,28 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                                 addListItem(chankName, "instname='" + preset + "'", bufPos.ToString("X06"), chankSize.ToString("X06"));
                             }
                             System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedPointer);
-                            chankSizeBytes = read;
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            readSize = read;
+                            bufPos += readSize;
+                            remain -= readSize;
                         }
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         code[0] = buf[bufPos];
                         code[1] = buf[bufPos + 1];
                         code[2] = buf[bufPos + 2];
                         code[3] = buf[bufPos + 3];
                         chankName = "pdata " + System.Text.Encoding.ASCII.GetString(code);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
 
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         chankSize = BitConverter.ToInt32(buf, bufPos);
                         size = chankSize / 4;
                         if (((chankSize % 4) != 0) || (size < 1))
                         {
                             return false;
                         }
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
                         for (int i = 0; i < size; i++)
                         {
                             int read = 4;
@@ -583,28 +583,28 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                             var data = (sfInstBag*)unmanagedPointer.ToPointer();
                             addListItem(chankName, "wInstGenNdx=" + data->wInstGenNdx + " wInstModNdx=" + data->wInstModNdx, bufPos.ToString("X06"), chankSize.ToString("X06"));
                             System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedPointer);
-                            chankSizeBytes = read;
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            readSize = read;
+                            bufPos += readSize;
+                            remain -= readSize;
                         }
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         code[0] = buf[bufPos];
                         code[1] = buf[bufPos + 1];
                         code[2] = buf[bufPos + 2];
                         code[3] = buf[bufPos + 3];
                         chankName = "pdata " + System.Text.Encoding.ASCII.GetString(code);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
 
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         chankSize = BitConverter.ToInt32(buf, bufPos);
                         size = chankSize / 10;
                         if (((chankSize % 10) != 0) || (size < 1))
                         {
                             return false;
                         }
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
                         for (int i = 0; i < size; i++)
                         {
                             int read = 10;
@@ -613,28 +613,28 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                             var data = (sfModList*)unmanagedPointer.ToPointer();
                             addListItem(chankName, "sfModSrcOper=" + data->sfModSrcOper + " sfModDestOper=" + data->sfModDestOper + " modAmount=" + data->modAmount + " sfModAmtSrcOper=" + data->sfModAmtSrcOper + " sfModTransOper=" + data->sfModTransOper, bufPos.ToString("X06"), chankSize.ToString("X06"));
                             System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedPointer);
-                            chankSizeBytes = read;
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            readSize = read;
+                            bufPos += readSize;
+                            remain -= readSize;
                         }
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         code[0] = buf[bufPos];
                         code[1] = buf[bufPos + 1];
                         code[2] = buf[bufPos + 2];
                         code[3] = buf[bufPos + 3];
                         chankName = "pdata " + System.Text.Encoding.ASCII.GetString(code);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
 
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         chankSize = BitConverter.ToInt32(buf, bufPos);
                         size = chankSize / 4;
                         if (((chankSize % 4) != 0) || (size < 1))
                         {
                             return false;
                         }
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
                         for (int i = 0; i < size; i++)
                         {
                             int read = 4;
@@ -643,23 +643,23 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                             var data = (sfInstGenList*)unmanagedPointer.ToPointer();
                             addListItem(chankName, "sfGenOper=" + data->sfGenOper + " byLo=" + data->genAmount.ranges.byLo + " byHi=" + data->genAmount.ranges.byHi + " shAmount=" + data->genAmount.shAmount + " wAmount=" + data->genAmount.wAmount, bufPos.ToString("X06"), chankSize.ToString("X06"));
                             System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedPointer);
-                            chankSizeBytes = read;
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            readSize = read;
+                            bufPos += readSize;
+                            remain -= readSize;
                         }
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         code[0] = buf[bufPos];
                         code[1] = buf[bufPos + 1];
                         code[2] = buf[bufPos + 2];
                         code[3] = buf[bufPos + 3];
                         chankName = "pdata " + System.Text.Encoding.ASCII.GetString(code);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
 
-                        chankSizeBytes = 4;
+                        readSize = 4;
                         chankSize = BitConverter.ToInt32(buf, bufPos);
-                        bufPos += chankSizeBytes;
-                        remain -= chankSizeBytes;
+                        bufPos += readSize;
+                        remain -= readSize;
                         size = chankSize / 46;
                         if (((chankSize % 46) != 0) || (size < 1))
                         {
@@ -699,9 +699,9 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                                 addListItem(chankName, "samplename='" + preset + "' dwSampleRate=" + data->dwSampleRate + " type=" +type, bufPos.ToString("X06"), chankSize.ToString("X06"));
                             }
                             System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedPointer);
-                            chankSizeBytes = read;
-                            bufPos += chankSizeBytes;
-                            remain -= chankSizeBytes;
+                            readSize = read;
+                            bufPos += readSize;
+                            remain -= readSize;
                         }
                         return true;
                 }
@@ -724,7 +724,7 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
             int fileSize = (int)fs.Length;
             byte[] buf = new byte[fileSize];
             byte[] chankName = new byte[5];
-            int chankSizeBytes;
+            int readSize;
 
             int remain = fileSize;
             int fileReadPos = 0;
@@ -737,24 +737,24 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                 {
                     string chank = "";
                     int chankSize = 0;
-                    chankSizeBytes = fs.Read(buf, fileReadPos, Math.Min(4, remain));
+                    readSize = fs.Read(buf, fileReadPos, Math.Min(4, remain));
                     chankName[0] = buf[0];
                     chankName[1] = buf[1];
                     chankName[2] = buf[2];
                     chankName[3] = buf[3];
                     chankName[4] = 0;
                     chank = System.Text.Encoding.ASCII.GetString(chankName);
-                    fileReadPos += chankSizeBytes;
-                    remain -= chankSizeBytes;
-                    chankSizeBytes = fs.Read(buf, fileReadPos, Math.Min(4, remain));
+                    fileReadPos += readSize;
+                    remain -= readSize;
+                    readSize = fs.Read(buf, fileReadPos, Math.Min(4, remain));
                     chankSize = BitConverter.ToInt32(buf, fileReadPos);
-                    fileReadPos += chankSizeBytes;
-                    remain -= chankSizeBytes;
+                    fileReadPos += readSize;
+                    remain -= readSize;
                     addListItem(chank, "", fileReadPos.ToString("X06"), chankSize.ToString("X06"));
-                    chankSizeBytes = fs.Read(buf, fileReadPos, Math.Min(chankSize, remain));
+                    readSize = fs.Read(buf, fileReadPos, Math.Min(chankSize, remain));
                     ReadChank(ref rec,ref buf, fileReadPos, remain);
-                    fileReadPos += chankSizeBytes;
-                    remain -= chankSizeBytes;
+                    fileReadPos += readSize;
+                    remain -= readSize;
                 }
             }
             catch
