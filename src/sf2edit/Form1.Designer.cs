@@ -547,10 +547,10 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                             IntPtr unmanagedPointer = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(typeof(byte)) * read);
                             System.Runtime.InteropServices.Marshal.Copy(buf, bufPos, unmanagedPointer, read);
                             var data = (sfInst*)unmanagedPointer.ToPointer();
-                            string preset = getAnsiName(unmanagedPointer, read, data->achInstName);
-                            if (preset != "EOI")
+                            string instName = getAnsiName(unmanagedPointer, read, data->achInstName);
+                            if (instName != "EOI")
                             {
-                                addListItem(chankName, "instname='" + preset + "'", bufPos.ToString("X06"), chankSize.ToString("X06"));
+                                addListItem(chankName, "instname='" + instName + "'", bufPos.ToString("X06"), chankSize.ToString("X06"));
                             }
                             System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedPointer);
                             readSize = read;
@@ -671,8 +671,8 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                             IntPtr unmanagedPointer = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(typeof(byte)) * read);
                             System.Runtime.InteropServices.Marshal.Copy(buf, bufPos, unmanagedPointer, read);
                             var data = (sfSample*)unmanagedPointer.ToPointer();
-                            string preset = getAnsiName(unmanagedPointer, read, data->achSampleName);
-                            if (preset != "EOS")
+                            string sampleName = getAnsiName(unmanagedPointer, read, data->achSampleName);
+                            if (sampleName != "EOS")
                             {
                                 string type;
                                 switch( data->sfSampleType)
@@ -696,7 +696,7 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                                     default:
                                         type = "unknown(" + data->sfSampleType + ")"; break;
                                 }
-                                addListItem(chankName, "samplename='" + preset + "' dwSampleRate=" + data->dwSampleRate + " type=" +type, bufPos.ToString("X06"), chankSize.ToString("X06"));
+                                addListItem(chankName, "samplename='" + sampleName + "' dwSampleRate=" + data->dwSampleRate + " type=" +type, bufPos.ToString("X06"), chankSize.ToString("X06"));
                             }
                             System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedPointer);
                             readSize = read;
