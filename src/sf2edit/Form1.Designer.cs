@@ -133,7 +133,7 @@ namespace sf2edit {
             return System.Runtime.InteropServices.Marshal.PtrToStringAnsi((IntPtr)name, len);
         }
 
-        private string getByteArray(byte[] buf,int index)
+        private string getAsciiString(byte[] buf,int index)
         {
             var enc = System.Text.Encoding.ASCII;
             return enc.GetString(buf, index, 1024);
