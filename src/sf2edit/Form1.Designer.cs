@@ -422,7 +422,7 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                             int read = 38;
                             IntPtr unmanagedPointer = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(typeof(byte)) * read);
                             System.Runtime.InteropServices.Marshal.Copy(buf, bufPos, unmanagedPointer, read);
-                            var data = (SfPresetHeader*)unmanagedPointer.ToPointer();
+                            var data = (sfPresetHeader*)unmanagedPointer.ToPointer();
                             string preset = getAnsiName(unmanagedPointer, read, data->achPresetName);
                             if (preset != "EOP")
                             {

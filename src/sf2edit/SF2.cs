@@ -3,20 +3,6 @@ using System.Runtime.InteropServices;
 namespace sf2edit
 {
     /// <summary>
-    /// Field order follows each preset header record read from the pdta list.
-    /// </summary>
-    unsafe struct SfPresetHeader
-    {
-        public fixed byte achPresetName[20];
-        public ushort wPreset;
-        public ushort wBank;
-        public ushort wPresetBagNdx;
-        public uint dwLibrary;
-        public uint dwGenre;
-        public uint dwMorphology;
-    };
-
-    /// <summary>
     /// The three fields overlay the same two bytes, so each view shows the one stored amount
     /// differently.
     /// </summary>
