@@ -610,7 +610,7 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                             int read = 10;
                             IntPtr unmanagedPointer = System.Runtime.InteropServices.Marshal.AllocHGlobal(System.Runtime.InteropServices.Marshal.SizeOf(typeof(byte)) * read);
                             System.Runtime.InteropServices.Marshal.Copy(buf, bufPos, unmanagedPointer, read);
-                            var data = (sfModList*)unmanagedPointer.ToPointer();
+                            var data = (sfInstModList*)unmanagedPointer.ToPointer();
                             addListItem(chankName, "sfModSrcOper=" + data->sfModSrcOper + " sfModDestOper=" + data->sfModDestOper + " modAmount=" + data->modAmount + " sfModAmtSrcOper=" + data->sfModAmtSrcOper + " sfModTransOper=" + data->sfModTransOper, bufPos.ToString("X06"), chankSize.ToString("X06"));
                             System.Runtime.InteropServices.Marshal.FreeHGlobal(unmanagedPointer);
                             readSize = read;
