@@ -213,10 +213,10 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
 
                             short wMajor = BitConverter.ToInt16(buf, bufPos);
                             short wMinor = BitConverter.ToInt16(buf, bufPos + 2);
+                            addListItem(chankName, "version " + wMajor.ToString() + "." + wMinor.ToString(), bufPos.ToString("X06"), chankSize.ToString("X06"));
                             bufPos += chankSize;
                             remain -= chankSize;
 
-                            addListItem(chankName, "version " + wMajor.ToString() + "." + wMinor.ToString(), bufPos.ToString("X06"), chankSize.ToString("X06"));
                             if (remain <= 0)
                             {
                                 return true;
@@ -232,10 +232,10 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
 
                             short wMajor = BitConverter.ToInt16(buf, bufPos);
                             short wMinor = BitConverter.ToInt16(buf, bufPos + 2);
+                            addListItem(chankName, "version " + wMajor.ToString() + "." + wMinor.ToString(), bufPos.ToString("X06"), chankSize.ToString("X06"));
                             bufPos += chankSize;
                             remain -= chankSize;
 
-                            addListItem(chankName, "version " + wMajor.ToString() + "." + wMinor.ToString(), bufPos.ToString("X06"), chankSize.ToString("X06"));
                             if (remain <= 0)
                             {
                                 return true;

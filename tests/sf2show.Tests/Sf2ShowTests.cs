@@ -137,7 +137,7 @@ public class Sf2ShowTests : IDisposable
         {
             "RIFF||000008|000232",
             "sfbk LIST||000014|000062",
-            "ifil|version 2.1|000024|000004",
+            "ifil|version 2.1|000020|000004",
             "INAM|Small bank|00002C|00000A",
             "isng|EMU8000|00003E|000008",
             "ICMT|Made for tests|00004E|00000E",
