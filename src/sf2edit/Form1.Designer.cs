@@ -738,10 +738,10 @@ unsafe private bool ReadChank(ref int rec,ref byte[] buf, int bufPos, int remain
                     string chank = "";
                     int chankSize = 0;
                     readSize = fs.Read(buf, fileReadPos, Math.Min(4, remain));
-                    chankName[0] = buf[0];
-                    chankName[1] = buf[1];
-                    chankName[2] = buf[2];
-                    chankName[3] = buf[3];
+                    chankName[0] = buf[fileReadPos];
+                    chankName[1] = buf[fileReadPos + 1];
+                    chankName[2] = buf[fileReadPos + 2];
+                    chankName[3] = buf[fileReadPos + 3];
                     chankName[4] = 0;
                     chank = System.Text.Encoding.ASCII.GetString(chankName);
                     fileReadPos += readSize;
